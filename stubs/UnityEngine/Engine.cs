@@ -13,7 +13,7 @@ namespace UnityEngine
     // The host's side of the engine: it runs the frames and marks the prefabs.
     public static class Engine
     {
-        internal const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<GameObject> destroys = new List<GameObject>();
         internal static readonly List<Timer> timers = new List<Timer>();
@@ -91,9 +91,13 @@ namespace UnityEngine
             return !c.destroyed && c.gameObject.active && (!(c is Behaviour b) || b.enabled);
         }
 
-        static void Call(Component component, string method)
+        // Calls the method, private or public, if the component has one, with the value where it
+        // takes an argument; tells whether it had one.
+        internal static bool Call(Component component, string method, object value = null)
         {
-            component.GetType().GetMethod(method, Flags)?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
+            var found = component.GetType().GetMethod(method, Flags);
+            found?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, found.GetParameters().Length == 0 ? null : new[] { value }, null);
+            return found != null;
         }
 
         internal static void Step(MonoBehaviour owner, IEnumerator routine)

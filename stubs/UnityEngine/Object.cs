@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -133,12 +132,7 @@ namespace UnityEngine
             var received = false;
             foreach (var component in components.ToList())
             {
-                var method = component.GetType().GetMethod(methodName, Engine.Flags);
-                if (method != null)
-                {
-                    received = true;
-                    method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, method.GetParameters().Length == 0 ? null : new[] { value }, null);
-                }
+                received |= Engine.Call(component, methodName, value);
             }
             if (!received)
             {
