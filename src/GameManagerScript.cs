@@ -155,13 +155,15 @@ public class GameManagerScript : MonoBehaviour
     }
     public void PasueGame()
     {
-        // Pause slows time to a tenth instead of stopping it.
-        Time.timeScale = 0.1f;
+        // Pause slows time to a tenth instead of stopping it. After a game over time stays stopped.
+        if (Time.timeScale != 0)
+            Time.timeScale = 0.1f;
         pause.SetActive(true);
     }
     public void Continuse()
     {
-        Time.timeScale = 1;
+        if (Time.timeScale != 0)
+            Time.timeScale = 1;
 
         pause.SetActive(false);
     }

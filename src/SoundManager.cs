@@ -31,10 +31,10 @@ public class SoundManager : MonoBehaviour
 
             musicSource.enabled = true;
             sfxSource.enabled = true;
-            // A missing key reads as 0, so on the very first run both sliders start at zero
+            // A missing key reads as 1, so on the very first run both sliders start at full
             // volume.
-            sfxSlider.value = PlayerPrefs.GetFloat("sfxVolume");
-            musicSlider.value = PlayerPrefs.GetFloat("musicVolume");
+            sfxSlider.value = PlayerPrefs.GetFloat("sfxVolume", 1);
+            musicSlider.value = PlayerPrefs.GetFloat("musicVolume", 1);
         }
         else
         {

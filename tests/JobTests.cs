@@ -197,6 +197,8 @@ public class JobTests
         Run("send GameManager PasueGame", "wait 0.02", "send GameManager Continuse");
         Assert.Equal(1, Time.timeScale);
         Assert.Null(GameObject.Find("Pause"));
+        Run("send GameManager SpawnMeteor", "wait 0.02", "send Meteor(Clone) OnTriggerEnter2D Dino", "key Escape", "wait 0.02", "key Escape", "wait 0.02");
+        Assert.Equal(0, Time.timeScale);
     }
 
     [Fact]
@@ -233,7 +235,7 @@ public class JobTests
         File.Delete(prefs);
         Run("send GameManager ResetTheGame", "wait 0.02");
         var sound = SoundManager.Instance;
-        Assert.Equal((0f, 0f), (sound.musicSlider.value, sound.sfxSlider.value));
+        Assert.Equal((1f, 1f), (sound.musicSlider.value, sound.sfxSlider.value));
         Assert.Equal("Background", sound.musicSource.clip.name);
         UnityEngine.Object.Instantiate(sound.gameObject, null);
         Run("wait 0.02");

@@ -207,9 +207,9 @@ namespace UnityEngine
                 : new Dictionary<string, float>();
         }
 
-        public static float GetFloat(string key)
+        public static float GetFloat(string key, float defaultValue)
         {
-            return Read().GetValueOrDefault(key);
+            return Read().GetValueOrDefault(key, defaultValue);
         }
 
         public static void SetFloat(string key, float value)
