@@ -215,7 +215,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value)
         {
             var prefs = Read();
-            if (prefs.GetValueOrDefault(key) != value)
+            if (!prefs.TryGetValue(key, out var stored) || stored != value)
             {
                 prefs[key] = value;
                 File.WriteAllLines(file, prefs.Select(p => p.Key + "=" + p.Value.ToString(CultureInfo.InvariantCulture)));
