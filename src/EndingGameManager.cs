@@ -32,7 +32,7 @@ public class EndingGameManager : MonoBehaviour
     void Start()
     {
 
-        PlayAniamtion();
+        PlayAnimation();
 
     }
 
@@ -43,7 +43,7 @@ public class EndingGameManager : MonoBehaviour
     /// Delays therefore pile up in call order: 0, 3, 6, 9, 11.5, 14.5 and 17 seconds. Reordering
     /// the calls changes the whole schedule.
     /// </summary>
-    private void PlayAniamtion()
+    private void PlayAnimation()
     {
        
         StartCoroutine(Fade("fadestart", bgani1));
@@ -59,12 +59,12 @@ public class EndingGameManager : MonoBehaviour
 
     }
 
-    IEnumerator Fade(string name,Animator animation)
+    IEnumerator Fade(string name,Animator animator)
     {
         timeAni += 3f;
 
         yield return new WaitForSeconds(timeAni);
-        animation.Play(name);
+        animator.Play(name);
 
         Debug.Log("Played, time: " + Time.time);
     }

@@ -113,8 +113,8 @@ public class GameManagerScript : MonoBehaviour
         }
         // Alpha falls linearly from 1 and reaches 0 at 60 seconds.
         background.color = new Color(background.color.r,background.color.g,background.color.b, 1f-Time.timeSinceLevelLoad/60);
-        MovmentOfClouds(clouds1);
-        MovmentOfClouds(clouds2);
+        MovementOfClouds(clouds1);
+        MovementOfClouds(clouds2);
 
 
     }
@@ -124,7 +124,7 @@ public class GameManagerScript : MonoBehaviour
         Instantiate(meteor,Meteors.transform);
         
     }
-    void MovmentOfClouds(GameObject cloud)//ruch chmur
+    void MovementOfClouds(GameObject cloud)//ruch chmur
     {
         cloud.transform.position = new Vector3(cloud.transform.position.x + speedOfClouds * Time.deltaTime, cloud.transform.position.y, cloud.transform.position.z);
         // Clouds wrap from x 25 back to x -25.
