@@ -85,8 +85,7 @@ public class GameManagerScript : MonoBehaviour
             // Moving average of frame time with weight 0.1, which smooths the readout. Frames of
             // 0.016 s settle at 62.5, shown as 63 FPS.
             deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
-            float fpsD = 1.0f / deltaTime;
-            fps.text = Mathf.Ceil(fpsD).ToString() + " FPS";
+            fps.text = Mathf.Ceil(1.0f / deltaTime).ToString() + " FPS";
 
         }
         else
