@@ -137,8 +137,7 @@ public class MeteorScript : MonoBehaviour
     void randomSpawn( float[] spawnCord)
     {
         xSpawn = UnityEngine.Random.Range(spawnCord[0], spawnCord[1]);
-        // Y is fixed at 8.87 here rather than read from ySpawn.
-        coordinateSpawn = new Vector3(xSpawn, 8.87f, 0);
+        coordinateSpawn = new Vector3(xSpawn, ySpawn, 0);
         
 
         // The float Range includes both ends. The y range already carries the difficulty bonus.
@@ -170,7 +169,7 @@ public class MeteorScript : MonoBehaviour
         animator.Play("clicked");
         
         SoundManager.Instance.PlaySFX("Tap");
-        if (timesClicked >= 3)
+        if (timesClicked >= maxHealth)
         {
             DestroyMeteor();
             // Destroy takes effect at the end of the frame, so SpawnPoints can still use this
