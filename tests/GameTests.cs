@@ -7,19 +7,19 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job, driven by the typed commands of example/ through the scenes it builds. The
-// engine's state is shared, so the tests of this one class run one at a time.
-public class JobTests
+// One test for each thing the game does, driven by the typed commands of example/ through the
+// scenes it builds. The engine's state is shared, so the tests of this one class run one at a time.
+public class GameTests
 {
     static readonly string home = Directory.CreateTempSubdirectory().FullName;
 
-    static JobTests()
+    static GameTests()
     {
         Environment.SetEnvironmentVariable("HOME", home);
         Program.Register();
     }
 
-    public JobTests()
+    public GameTests()
     {
         Time.timeScale = 1;
         Application.isQuitting = false;
@@ -54,7 +54,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_DinoMovesAndFacesItsWay()
+    public void DinoMovesAndFacesItsWay()
     {
         var helmet = GameObject.Find("/Dino/DinoSprite/Helmet").transform;
         var start = GameObject.Find("Dino").transform.position.x;
@@ -73,7 +73,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_CoinsAddPointsAndLeave()
+    public void CoinsAddPointsAndLeave()
     {
         Run("send GameManager SpawnMeteor", "wait 0.02");
         Get<MeteorScript>("Meteor(Clone)").SpawnPoints();
@@ -93,7 +93,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_MeteorsAppearMoveAndFallAway()
+    public void MeteorsAppearMoveAndFallAway()
     {
         Run("wait 1.98");
         Assert.Empty(Children("Meteors"));
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_ClockAndDifficulty()
+    public void ClockAndDifficulty()
     {
         var manager = Get<GameManagerScript>("GameManager");
         var cloud = GameObject.Find("Clouds1").transform;
@@ -146,7 +146,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_ClickingAMeteor()
+    public void ClickingAMeteor()
     {
         Run("send GameManager SpawnMeteor", "wait 0.02", "send Meteor(Clone) OnMouseDown");
         var meteor = GameObject.Find("Meteor(Clone)");
@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_MeteorHitsDino()
+    public void MeteorHitsDino()
     {
         var dino = Get<Dino>("Dino");
         Run("send GameManager SpawnMeteor", "wait 0.02");
@@ -186,7 +186,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_Pause()
+    public void Pause()
     {
         Run("key Escape", "wait 0.02");
         Assert.Equal(0.1f, Time.timeScale);
@@ -202,7 +202,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_FramesPerSecond()
+    public void FramesPerSecond()
     {
         var fps = Get<TextMeshProUGUI>("FPS");
         Run("send GameManager FPS", "wait 3");
@@ -213,7 +213,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_RestartAndExit()
+    public void RestartAndExit()
     {
         Get<Dino>("Dino").points = 3;
         Run("wait 10.5", "send Meteor(Clone) OnTriggerEnter2D Dino", "send GameManager ResetTheGame", "wait 0.02");
@@ -229,7 +229,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_Sound()
+    public void SoundsAndSavedVolumes()
     {
         var prefs = Path.Combine(home, ".playerprefs");
         File.Delete(prefs);
@@ -261,7 +261,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_Shop()
+    public void Shop()
     {
         var dino = Get<Dino>("Dino");
         Run("wait 0.02");
@@ -283,7 +283,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_Helmet()
+    public void CarryingAndWearingTheHelmet()
     {
         Get<Dino>("Dino").points = 5;
         Run("wait 0.02", "mouse 2 3", "down", "send FrameHelmet OnPointerDown", "wait 0.02", "mouse 4 1", "wait 0.02");
@@ -310,7 +310,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_Sword()
+    public void SwingingTheSword()
     {
         Get<Dino>("Dino").points = 10;
         Run("wait 0.02", "send SwordIcon OnPointerDown", "wait 0.1");
@@ -329,7 +329,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_BuyingTheEnding()
+    public void BuyingTheEnding()
     {
         Get<Dino>("Dino").points = 20;
         Run("wait 3", "send NapoIcon OnPointerDown", "wait 19.1");
@@ -345,7 +345,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_EndingScene()
+    public void EndingScene()
     {
         GameManagerScript.scoreTime = null;
         SceneManager.LoadScene("Ending");
@@ -372,7 +372,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_GiveUp()
+    public void GiveUp()
     {
         SceneManager.LoadScene("Ending");
         Assert.Empty(Run("send EndingGameManager GiveUp", "show"));
