@@ -45,7 +45,7 @@ public class MeteorScript : MonoBehaviour
     [SerializeField]
     float ySpeedMax = 2;
 
-    int movingRight;
+    int horizontalDirection;
 
     [Header("Health")]
     int maxHealth = 3;
@@ -100,13 +100,13 @@ public class MeteorScript : MonoBehaviour
         // Meteors moving right are mirrored by a 180° Y rotation and take their x from xRight.
         if (randomBoolean())//prawa
         {
-            movingRight = 1;
+            horizontalDirection = 1;
             transform.rotation = Quaternion.Euler(0, 180, 0);
             randomSpawn(xRight);
         }
         else//lewa
         {
-            movingRight = -1;
+            horizontalDirection = -1;
             randomSpawn(xLeft);
         }
         transform.position = coordinateSpawn;
@@ -115,9 +115,8 @@ public class MeteorScript : MonoBehaviour
     
     void Update()
     {
-        // movingRight is 1 or -1 and sets the horizontal direction. Vertical motion is always
-        // downward.
-        transform.position = new Vector2(transform.position.x + speedX * Time.deltaTime * movingRight, transform.position.y - speedY * Time.deltaTime);
+        // horizontalDirection is 1 (right) or -1 (left). Vertical motion is always downward.
+        transform.position = new Vector2(transform.position.x + speedX * Time.deltaTime * horizontalDirection, transform.position.y - speedY * Time.deltaTime);
         // Below y -10 the meteor is removed without dropping coins.
         if(transform.position.y < -10)
         {
